@@ -1,0 +1,12 @@
+/*
+ * Serves the chart of accounts import page under its policy; GET prepares no data.
+ */
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.ChartOfAccountsImport;
+
+[Authorize("GeneralLedger.ChartOfAccounts.Import")]
+public class IndexModel : GeneralLedgerPageModel
+{
+    public void OnGet()
+    {
+    }
+}

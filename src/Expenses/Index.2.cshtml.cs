@@ -1,0 +1,15 @@
+using RenneVel.GeneralLedger.Permissions;
+using Microsoft.AspNetCore.Authorization;
+
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.Expenses;
+
+/// <summary>
+/// Reached only with the expenses Default permission; GET renders the page without loading data.
+/// </summary>
+[Authorize(GeneralLedgerPermissions.Expenses.Default)]
+public class IndexModel : GeneralLedgerPageModel
+{
+    public void OnGet()
+    {
+    }
+}

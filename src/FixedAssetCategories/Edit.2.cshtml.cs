@@ -1,0 +1,21 @@
+using System;
+using RenneVel.GeneralLedger.Permissions;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssetCategories;
+
+[Authorize(GeneralLedgerPermissions.FixedAssetCategories.Edit)]
+public class EditModel : GeneralLedgerPageModel
+{
+    /// <summary>
+    /// Bound on GET too, so the category id from the query or route is available; null when none is
+    /// given.
+    /// </summary>
+    [BindProperty(SupportsGet = true)]
+    public Guid? Id { get; set; }
+
+    public void OnGet()
+    {
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Serves the fixed asset edit page; an optional Id binds on GET and stays null when omitted.
+ */
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssets;
+
+[Authorize("GeneralLedger.FixedAssets.Edit")]
+public class EditModel : GeneralLedgerPageModel
+{
+    [BindProperty(SupportsGet = true)]
+    public Guid? Id { get; set; }
+
+    public void OnGet()
+    {
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Serves the opening balance batches list page under its policy; GET prepares no data.
+ */
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.OpeningBalanceBatches;
+
+[Authorize("GeneralLedger.OpeningBalances.Batches")]
+public class IndexModel : GeneralLedgerPageModel
+{
+    public void OnGet()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+global using Microsoft.AspNetCore.Authorization;
+global using Microsoft.AspNetCore.Mvc;
+global using Microsoft.AspNetCore.Mvc.RazorPages;
+global using Microsoft.AspNetCore.Mvc.Rendering;
+global using RenneVel.GeneralLedger.Permissions;
+global using RenneVel.GeneralLedger.Settings;
+global using RenneVel.GeneralLedger.OpeningBalance;
+global using RenneVel.GeneralLedger.Web.Menus;
+global using RenneVel.GeneralLedger.Web.Pages;
+global using Microsoft.Extensions.Logging;

@@ -1,0 +1,16 @@
+using RenneVel.GeneralLedger.Permissions;
+using Microsoft.AspNetCore.Authorization;
+
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.CashBank;
+
+/// <summary>
+/// Reached only with the cash-bank Reconcile permission; GET renders the page without loading data
+/// here.
+/// </summary>
+[Authorize(GeneralLedgerPermissions.CashBank.Reconcile)]
+public class ReconcileModel : GeneralLedgerPageModel
+{
+    public void OnGet()
+    {
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Serves the settle page under the cash and bank reconcile policy; GET prepares no data.
+ */
+namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.CashBank;
+
+[Authorize("GeneralLedger.CashBank.Reconcile")]
+public partial class SettleModel : GeneralLedgerPageModel
+{
+    public void OnGet()
+    {
+    }
+}

@@ -1,6 +1,7 @@
 using AbpExt.BranchAuthority.Domain.Shared.Branching;
 using RenneVel.GeneralLedger.EntityFrameworkCore;
 using RenneVel.GeneralLedger.Host;
+using RenneVel.GeneralLedger.Web.Api;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseStaticWebAssets();
@@ -31,6 +32,7 @@ app.UseAuthentication();
 app.UseAuthorization();
 app.MapGet("/", () => Results.Redirect("/GeneralLedger"));
 app.MapRazorPages();
+app.MapGeneralLedgerApi();
 app.Run();
 
 public partial class Program;

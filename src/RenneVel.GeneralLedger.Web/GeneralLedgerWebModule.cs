@@ -23,7 +23,8 @@ public class GeneralLedgerWebModule : AbpModule
             "/libs/bootstrap/bootstrap.bundle.min.js",
             "/libs/datatables/dataTables.min.js",
             "/libs/datatables/dataTables.bootstrap5.min.js",
-            "/libs/select2/select2.min.js"
+            "/libs/select2/select2.min.js",
+            "/Pages/GeneralLedger/gl.js"
         });
         Configure<RazorPagesOptions>(options => options.Conventions.Add(new BaseGetHandlerConvention()));
         context.Services.AddAutoMapper(_ => { }, typeof(GeneralLedgerWebModule).Assembly);

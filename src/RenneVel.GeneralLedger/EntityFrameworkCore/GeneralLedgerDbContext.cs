@@ -1,5 +1,7 @@
 using AbpExt.BranchAuthority.Domain.Shared.Branching;
 using Microsoft.EntityFrameworkCore;
+using RenneVel.GeneralLedger.Accounts;
+using RenneVel.GeneralLedger.Journals;
 
 namespace RenneVel.GeneralLedger.EntityFrameworkCore;
 
@@ -9,4 +11,14 @@ namespace RenneVel.GeneralLedger.EntityFrameworkCore;
 public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> options) : DbContext(options)
 {
     public DbSet<Branch> Branches => Set<Branch>();
+    public DbSet<Account> Accounts => Set<Account>();
+    public DbSet<AccountRole> AccountRoles => Set<AccountRole>();
+    public DbSet<Journal> Journals => Set<Journal>();
+    public DbSet<JournalLine> JournalLines => Set<JournalLine>();
+
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        modelBuilder.Entity<Account>().HasIndex(a => a.Code).IsUnique();
+        modelBuilder.Entity<AccountRole>().HasKey(r => r.Name);
+    }
 }

@@ -1,0 +1,52 @@
+// Helpers shared by the General Ledger page scripts: calls to the HTTP API, messages and account lists.
+window.gl = {
+    api: async function (method, url, body) {
+        var response = await fetch('/api/general-ledger' + url, {
+            method: method,
+            headers: body === undefined ? {} : { 'Content-Type': 'application/json' },
+            body: body === undefined ? undefined : (body instanceof FormData ? body : JSON.stringify(body))
+        });
+        var text = await response.text();
+        var data = text ? JSON.parse(text) : null;
+        if (!response.ok) {
+            throw new Error(data && data.error ? data.error.message : response.status === 403 ? 'You are not allowed to do this.' : 'The request failed (' + response.status + ').');
+        }
+        return data;
+    },
+    upload: function (url, form) {
+        return fetch('/api/general-ledger' + url, { method: 'POST', body: new FormData(form) }).then(async function (response) {
+            var data = await response.json().catch(function () { return null; });
+            if (!response.ok) {
+                throw new Error(data && data.error ? data.error.message : 'The request failed (' + response.status + ').');
+            }
+            return data;
+        });
+    },
+    message: function (text, ok) {
+        $('#gl-message').attr('class', 'alert ' + (ok ? 'alert-success' : 'alert-danger')).text(text);
+    },
+    run: function (promise, done) {
+        return promise.then(done).catch(function (e) { gl.message(e.message, false); });
+    },
+    query: function (form) {
+        var values = $(form).serializeArray().filter(function (f) { return f.value !== ''; });
+        return values.length ? '?' + $.param(values) : '';
+    },
+    money: function (value) {
+        return (Number(value) || 0).toFixed(2);
+    },
+    date: function (value) {
+        return value ? String(value).substring(0, 10) : '';
+    },
+    fillAccounts: async function (select, selected, filter) {
+        var result = await gl.api('GET', '/accounts' + (filter === undefined ? '?activeFilter=Active&onlyLeaf=true' : filter));
+        var $select = $(select).empty().append('<option value=""></option>');
+        result.items.forEach(function (a) {
+            $select.append($('<option>').val(a.id).text(a.code + ' ' + a.name));
+        });
+        if (selected) {
+            $select.val(selected);
+        }
+        return result.items;
+    }
+};

@@ -13,7 +13,14 @@ public class HostFactory(string granted = "*") : WebApplicationFactory<Program>
         Environment.SetEnvironmentVariable("Abp__Telemetry__IsEnabled", "false");
         builder.UseSetting("ConnectionStrings:Default", $"Data Source={_database};Pooling=false");
         builder.UseSetting("Permissions:Granted", granted);
+        foreach (var (key, value) in Settings)
+        {
+            builder.UseSetting(key, value);
+        }
     }
+
+    /// <summary>Further configuration values, e.g. "Settings:&lt;name&gt;".</summary>
+    public Dictionary<string, string> Settings { get; init; } = [];
 
     public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
 

@@ -1,6 +1,7 @@
 using AbpExt.BranchAuthority.Domain.Shared.Branching;
 using Microsoft.EntityFrameworkCore;
 using RenneVel.GeneralLedger.Accounts;
+using RenneVel.GeneralLedger.Expenses;
 using RenneVel.GeneralLedger.Journals;
 
 namespace RenneVel.GeneralLedger.EntityFrameworkCore;
@@ -15,6 +16,8 @@ public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> opt
     public DbSet<AccountRole> AccountRoles => Set<AccountRole>();
     public DbSet<Journal> Journals => Set<Journal>();
     public DbSet<JournalLine> JournalLines => Set<JournalLine>();
+    public DbSet<ExpenseCategory> ExpenseCategories => Set<ExpenseCategory>();
+    public DbSet<Expense> Expenses => Set<Expense>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

@@ -32,6 +32,20 @@ window.gl = {
         var values = $(form).serializeArray().filter(function (f) { return f.value !== ''; });
         return values.length ? '?' + $.param(values) : '';
     },
+    // Loads a modal page (its scripts run on insertion) and shows it; "gl:saved" on the document tells the list to reload.
+    openModal: async function (url) {
+        var html = await (await fetch(url)).text();
+        var $host = $('#gl-modal-host');
+        if (!$host.length) {
+            $host = $('<div id="gl-modal-host"></div>').appendTo('body');
+        }
+        $host.html(html);
+        bootstrap.Modal.getOrCreateInstance($host.find('.modal')[0]).show();
+    },
+    closeModal: function (modal) {
+        bootstrap.Modal.getOrCreateInstance($(modal)[0]).hide();
+        $(document).trigger('gl:saved');
+    },
     money: function (value) {
         return (Number(value) || 0).toFixed(2);
     },

@@ -36,6 +36,7 @@ public static partial class GeneralLedgerApi
         });
         MapLedger(api);
         MapExpenses(api);
+        MapCashBank(api);
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

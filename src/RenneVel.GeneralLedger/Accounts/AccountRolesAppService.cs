@@ -9,8 +9,12 @@ public static class AccountRoleNames
 {
     public const string AccountsPayable = "AccountsPayable";
     public const string AccountsReceivable = "AccountsReceivable";
+    /// <summary>The parent of the ledger accounts that new cash/bank accounts get.</summary>
+    public const string CashAndBank = "CashAndBank";
+    public const string CardClearing = "CardClearing";
+    public const string BankFees = "BankFees";
 
-    public static readonly string[] All = [AccountsPayable, AccountsReceivable];
+    public static readonly string[] All = [AccountsPayable, AccountsReceivable, CashAndBank, CardClearing, BankFees];
 }
 
 public class AccountRoleDto

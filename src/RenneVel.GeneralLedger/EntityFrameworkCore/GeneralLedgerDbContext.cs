@@ -1,6 +1,7 @@
 using AbpExt.BranchAuthority.Domain.Shared.Branching;
 using Microsoft.EntityFrameworkCore;
 using RenneVel.GeneralLedger.Accounts;
+using RenneVel.GeneralLedger.CashBank;
 using RenneVel.GeneralLedger.Expenses;
 using RenneVel.GeneralLedger.Journals;
 
@@ -18,6 +19,8 @@ public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> opt
     public DbSet<JournalLine> JournalLines => Set<JournalLine>();
     public DbSet<ExpenseCategory> ExpenseCategories => Set<ExpenseCategory>();
     public DbSet<Expense> Expenses => Set<Expense>();
+    public DbSet<CashBankAccount> CashBankAccounts => Set<CashBankAccount>();
+    public DbSet<CashBankReconciliation> CashBankReconciliations => Set<CashBankReconciliation>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

@@ -32,15 +32,33 @@ window.gl = {
         var values = $(form).serializeArray().filter(function (f) { return f.value !== ''; });
         return values.length ? '?' + $.param(values) : '';
     },
-    // Loads a modal page (its scripts run on insertion) and shows it; "gl:saved" on the document tells the list to reload.
+    // Loads a modal page, shows its modal and runs its page scripts; "gl:saved" on the document tells the list to reload.
     openModal: async function (url) {
-        var html = await (await fetch(url)).text();
+        var doc = new DOMParser().parseFromString(await (await fetch(url)).text(), 'text/html');
+        var modal = doc.querySelector('.modal');
         var $host = $('#gl-modal-host');
         if (!$host.length) {
             $host = $('<div id="gl-modal-host"></div>').appendTo('body');
         }
-        $host.html(html);
+        $host.empty().append(modal.closest('form') || modal);
+        for (var script of doc.querySelectorAll('script[src^="/Pages/"]')) {
+            await $.ajax({ url: script.getAttribute('src'), dataType: 'script', cache: true });
+        }
         bootstrap.Modal.getOrCreateInstance($host.find('.modal')[0]).show();
+    },
+    // Fills a select with the cash/bank accounts.
+    fillCashBank: async function (select, selected) {
+        var $select = $(select).empty().append('<option value=""></option>');
+        (await gl.api('GET', '/cash-bank')).forEach(function (c) {
+            $select.append($('<option>').val(c.id).text(c.code + ' ' + c.englishName));
+        });
+        $select.val(selected || '');
+    },
+    // Posts a money movement of a cash/bank modal; a message shows under the first field.
+    saveMovement: function (url, input, modal, errorField) {
+        gl.api('POST', url, input)
+            .then(function () { gl.closeModal(modal); })
+            .catch(function (e) { $(errorField).text(e.message); });
     },
     closeModal: function (modal) {
         bootstrap.Modal.getOrCreateInstance($(modal)[0]).hide();

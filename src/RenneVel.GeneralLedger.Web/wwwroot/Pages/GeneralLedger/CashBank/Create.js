@@ -1,0 +1,9 @@
+// The create modal: code, Arabic and English name; the account gets its own ledger account.
+(function () {
+    $('#btnCreateSave').on('click', function () {
+        var input = { code: $('#createCode').val(), arabicName: $('#createArabicName').val(), englishName: $('#createEnglishName').val() };
+        gl.api('POST', '/cash-bank', input)
+            .then(function () { gl.closeModal('#cashBankCreateModal'); })
+            .catch(function (e) { $('#createCode-error').text(e.message); });
+    });
+})();

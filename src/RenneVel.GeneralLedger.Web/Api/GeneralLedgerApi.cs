@@ -37,6 +37,7 @@ public static partial class GeneralLedgerApi
         MapLedger(api);
         MapExpenses(api);
         MapCashBank(api);
+        MapReports(api);
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

@@ -38,6 +38,7 @@ public static partial class GeneralLedgerApi
         MapExpenses(api);
         MapCashBank(api);
         MapReports(api);
+        MapPayables(api);
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

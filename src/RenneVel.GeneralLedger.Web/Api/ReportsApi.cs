@@ -31,6 +31,8 @@ public static partial class GeneralLedgerApi
         reports.MapGet("/bank-reconciliation", ([AsParameters] ReportQuery query, Guid? cashBankAccountId, IReportsAppService service) =>
                 service.GetBankReconciliationAsync(cashBankAccountId, query.ToInput()))
             .RequireAuthorization(GeneralLedgerPermissions.Reports.BankReconciliation);
+        reports.MapGet("/revenue-collections", ([AsParameters] ReportQuery query, IReportsAppService service) => service.GetRevenueCollectionsAsync(query.ToInput()))
+            .RequireAuthorization(GeneralLedgerPermissions.Reports.Revenue);
         reports.MapGet("/doubtful-claims-provision", ([AsParameters] DoubtfulClaimsProvisionInput input, IReportsAppService service) =>
                 service.GetDoubtfulClaimsProvisionAsync(input))
             .RequireAuthorization(GeneralLedgerPermissions.Provisions.PostDoubtfulClaims);

@@ -4,6 +4,7 @@ using RenneVel.GeneralLedger.Accounts;
 using RenneVel.GeneralLedger.CashBank;
 using RenneVel.GeneralLedger.Expenses;
 using RenneVel.GeneralLedger.Journals;
+using RenneVel.GeneralLedger.Payables;
 
 namespace RenneVel.GeneralLedger.EntityFrameworkCore;
 
@@ -21,6 +22,9 @@ public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> opt
     public DbSet<Expense> Expenses => Set<Expense>();
     public DbSet<CashBankAccount> CashBankAccounts => Set<CashBankAccount>();
     public DbSet<CashBankReconciliation> CashBankReconciliations => Set<CashBankReconciliation>();
+    public DbSet<Payable> Payables => Set<Payable>();
+    public DbSet<PaymentInstrument> PaymentInstruments => Set<PaymentInstrument>();
+    public DbSet<ReceiptAccount> ReceiptAccounts => Set<ReceiptAccount>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

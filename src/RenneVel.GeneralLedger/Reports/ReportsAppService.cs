@@ -116,6 +116,15 @@ public class BankReconciliationDto
     public decimal? Difference => StatementBalance - ClosingBalance;
 }
 
+/// <summary>What a receipt account collected over the period: the debits of its ledger account.</summary>
+public class RevenueCollectionDto
+{
+    public string Name { get; set; }
+    public string Kind { get; set; }
+    public int Count { get; set; }
+    public decimal Total { get; set; }
+}
+
 /// <summary>Percentages of each age bucket of the receivables to hold as provision, and the accounts it posts to.</summary>
 public class DoubtfulClaimsProvisionInput
 {
@@ -144,6 +153,7 @@ public interface IReportsAppService
     Task<ProfitAndLossDto> GetProfitAndLossAsync(ReportInput input);
     Task<ArAgingDto> GetArAgingAsync(DateTime? asOf);
     Task<BankReconciliationDto> GetBankReconciliationAsync(Guid? cashBankAccountId, ReportInput input);
+    Task<List<RevenueCollectionDto>> GetRevenueCollectionsAsync(ReportInput input);
     Task<DoubtfulClaimsProvisionDto> GetDoubtfulClaimsProvisionAsync(DoubtfulClaimsProvisionInput input);
     /// <summary>Posts the adjustment that brings the allowance account to the required provision.</summary>
     Task<Guid> PostDoubtfulClaimsProvisionAsync(DoubtfulClaimsProvisionInput input);
@@ -267,6 +277,16 @@ public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppServic
             OpeningBalance = opening, Lines = period, TotalDebit = period.Sum(l => l.Debit), TotalCredit = period.Sum(l => l.Credit),
             ClosingBalance = balance, StatementBalance = statement?.StatementBalance, StatementDate = statement?.Date
         };
+    }
+
+    public async Task<List<RevenueCollectionDto>> GetRevenueCollectionsAsync(ReportInput input)
+    {
+        var receipts = (await LinesAsync(input)).Where(l => !(l.Date < input.From) && l.Debit > 0).ToList();
+        return (await db.ReceiptAccounts.ToListAsync()).OrderBy(r => r.Name).Select(r =>
+        {
+            var own = receipts.Where(l => l.AccountId == r.AccountId).ToList();
+            return new RevenueCollectionDto { Name = r.Name, Kind = r.Kind, Count = own.Count, Total = own.Sum(l => l.Debit) };
+        }).ToList();
     }
 
     public async Task<DoubtfulClaimsProvisionDto> GetDoubtfulClaimsProvisionAsync(DoubtfulClaimsProvisionInput input)

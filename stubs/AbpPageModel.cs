@@ -37,7 +37,8 @@ public abstract class AbpPageModel : PageModel
 
     public PageToolbarProvider ToolbarProvider => LazyServiceProvider.LazyGetRequiredService<PageToolbarProvider>();
 
-    public PartialViewResult PartialView(string viewName, object model) => Partial(viewName, model);
+    /// <summary>A page's own view can't render as a partial (it has no page context), so the page itself renders it.</summary>
+    public IActionResult PartialView(string viewName, object model) => model == this ? Page() : Partial(viewName, model);
 
     /// <summary>Runs a page action; a failure becomes a danger alert on the page instead of an error page.</summary>
     protected async Task<IActionResult> OnPageActionAsync(Func<Task<IActionResult>> action)

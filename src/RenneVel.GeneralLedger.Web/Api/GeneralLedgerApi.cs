@@ -39,6 +39,7 @@ public static partial class GeneralLedgerApi
         MapCashBank(api);
         MapReports(api);
         MapPayables(api);
+        MapFixedAssets(api);
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using RenneVel.GeneralLedger.Accounts;
 using RenneVel.GeneralLedger.CashBank;
 using RenneVel.GeneralLedger.Expenses;
+using RenneVel.GeneralLedger.FixedAssets;
 using RenneVel.GeneralLedger.Journals;
 using RenneVel.GeneralLedger.Payables;
 
@@ -25,6 +26,8 @@ public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> opt
     public DbSet<Payable> Payables => Set<Payable>();
     public DbSet<PaymentInstrument> PaymentInstruments => Set<PaymentInstrument>();
     public DbSet<ReceiptAccount> ReceiptAccounts => Set<ReceiptAccount>();
+    public DbSet<FixedAssetCategory> FixedAssetCategories => Set<FixedAssetCategory>();
+    public DbSet<FixedAsset> FixedAssets => Set<FixedAsset>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

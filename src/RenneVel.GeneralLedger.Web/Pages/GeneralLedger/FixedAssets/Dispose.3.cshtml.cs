@@ -27,7 +27,7 @@ namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssets
             var asset = await _fixedAssetsAppService.GetAsync(id);
             if (asset == null || asset.Status != FixedAssetStatus.Active)
             {
-                TempData["Error"] = L["FixedAssetNotFoundOrNotActive"];
+                TempData["Error"] = L["FixedAssetNotFoundOrNotActive"].Value;
                 return RedirectToPage("Index");
             }
 

@@ -60,6 +60,23 @@ window.gl = {
             .then(function () { gl.closeModal(modal); })
             .catch(function (e) { $(errorField).text(e.message); });
     },
+    // The named fields of a form as an object; empty fields are null.
+    values: function (form) {
+        var values = {};
+        $(form).serializeArray().forEach(function (f) { values[f.name] = f.value === '' ? null : f.value; });
+        return values;
+    },
+    // Posts fields to a page handler with the form's antiforgery token; a 204 closes the modal, else the page's errors show.
+    postPage: function (url, fields, modal, errorField) {
+        fields.__RequestVerificationToken = $(modal).closest('form').find('[name=__RequestVerificationToken]').val();
+        $.post(url, fields).then(function (html, status, xhr) {
+            if (xhr.status === 204) {
+                gl.closeModal(modal);
+            } else {
+                $(errorField).text($('<div>').html(html).find('.gl-errors').text().trim() || 'The changes were not saved.');
+            }
+        }, function (xhr) { $(errorField).text(xhr.status === 403 || xhr.status === 405 ? 'You are not allowed to do this.' : 'The request failed (' + xhr.status + ').'); });
+    },
     closeModal: function (modal) {
         bootstrap.Modal.getOrCreateInstance($(modal)[0]).hide();
         $(document).trigger('gl:saved');

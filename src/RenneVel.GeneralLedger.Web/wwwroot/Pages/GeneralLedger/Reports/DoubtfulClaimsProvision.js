@@ -3,8 +3,7 @@ $(function () {
     var $form = $('#provisionForm');
 
     function input() {
-        var values = {};
-        $form.serializeArray().forEach(function (f) { values[f.name] = f.value === '' ? null : f.value; });
+        var values = gl.values($form);
         ['currentRate', 'days31To60Rate', 'days61To90Rate', 'over90Rate'].forEach(function (k) { values[k] = Number(values[k]) || 0; });
         return values;
     }

@@ -40,6 +40,7 @@ public static partial class GeneralLedgerApi
         MapReports(api);
         MapPayables(api);
         MapFixedAssets(api);
+        MapOpeningBalanceBatches(api);
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

@@ -13,8 +13,10 @@ public static class AccountRoleNames
     public const string CashAndBank = "CashAndBank";
     public const string CardClearing = "CardClearing";
     public const string BankFees = "BankFees";
+    /// <summary>Where opening balance batches put their rounding and reconciliation differences by default.</summary>
+    public const string OpeningBalanceEquity = "OpeningBalanceEquity";
 
-    public static readonly string[] All = [AccountsPayable, AccountsReceivable, CashAndBank, CardClearing, BankFees];
+    public static readonly string[] All = [AccountsPayable, AccountsReceivable, CashAndBank, CardClearing, BankFees, OpeningBalanceEquity];
 }
 
 public class AccountRoleDto

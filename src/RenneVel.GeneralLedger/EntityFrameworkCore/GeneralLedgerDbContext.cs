@@ -5,6 +5,7 @@ using RenneVel.GeneralLedger.CashBank;
 using RenneVel.GeneralLedger.Expenses;
 using RenneVel.GeneralLedger.FixedAssets;
 using RenneVel.GeneralLedger.Journals;
+using RenneVel.GeneralLedger.OpeningBalance;
 using RenneVel.GeneralLedger.Payables;
 
 namespace RenneVel.GeneralLedger.EntityFrameworkCore;
@@ -28,6 +29,7 @@ public class GeneralLedgerDbContext(DbContextOptions<GeneralLedgerDbContext> opt
     public DbSet<ReceiptAccount> ReceiptAccounts => Set<ReceiptAccount>();
     public DbSet<FixedAssetCategory> FixedAssetCategories => Set<FixedAssetCategory>();
     public DbSet<FixedAsset> FixedAssets => Set<FixedAsset>();
+    public DbSet<OpeningBalanceBatch> OpeningBalanceBatches => Set<OpeningBalanceBatch>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

@@ -104,8 +104,49 @@ public class OpeningBalanceRoleAccountDto
     public string AccountName { get; set; }
 }
 
+/// <summary>A trial balance file (account code, debit, credit a row) read into a draft batch; a difference within the tolerance goes to the rounding role's account.</summary>
+public class OpeningBalanceUploadInput
+{
+    public string FileName { get; set; }
+    public string Content { get; set; }
+    public DateTime AsOfDate { get; set; }
+    public DateTime PostingDate { get; set; }
+    public string RoundingRole { get; set; }
+    public string Description { get; set; }
+}
+
+/// <summary>Brings the accounts' balances at the cutoff date to zero against the role's account.</summary>
+public class OpeningBalanceZeroingInput
+{
+    public DateTime CutoffDate { get; set; }
+    public List<Guid> AccountIds { get; set; } = [];
+    public string Role { get; set; }
+    public string Description { get; set; }
+}
+
+/// <summary>The client system's patient balances, set against the receivable account at the cutoff date; the difference goes to the role's account.</summary>
+public class PatientReconciliationInput
+{
+    public DateTime CutoffDate { get; set; }
+    public DateTime PostingDate { get; set; }
+    public decimal ClientPatientRemainder { get; set; }
+    public decimal ClientPatientAdvance { get; set; }
+    public string Role { get; set; }
+    public string Description { get; set; }
+}
+
 public interface IOpeningBalanceBatchAppService
 {
     Task<Result<OpeningBalanceBatchDetailDto>> GetAsync(Guid id);
     Task<Result<List<OpeningBalanceRoleAccountDto>>> GetRoleAccountsAsync();
+    Task<List<OpeningBalanceBatchDto>> GetListAsync(OpeningBalanceBatchKind? kind, OpeningBalanceBatchStatus? status);
+    Task<Result<Guid>> UploadAsync(OpeningBalanceUploadInput input);
+    Task<Result<Guid>> CreateZeroingAsync(OpeningBalanceZeroingInput input);
+    /// <summary>The receivable account's debits, credits and net at the cutoff date.</summary>
+    Task<Result<OpeningBalanceBatchDto>> GetLedgerPatientBalanceAsync(DateTime cutoffDate);
+    Task<Result<Guid>> CreatePatientReconciliationAsync(PatientReconciliationInput input);
+    Task<Result<Guid>> ApproveAsync(Guid id);
+    Task<Result<Guid>> PostAsync(Guid id);
+    /// <summary>Posts the mirror of a posted batch's journal.</summary>
+    Task<Result<Guid>> ReverseAsync(Guid id, DateTime? date);
 }

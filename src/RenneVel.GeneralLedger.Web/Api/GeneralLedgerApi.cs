@@ -19,21 +19,8 @@ public static partial class GeneralLedgerApi
 {
     public static void MapGeneralLedgerApi(this IEndpointRouteBuilder endpoints)
     {
-        var api = endpoints.MapGroup("/api/general-ledger").RequireAuthorization().AddEndpointFilter(async (context, next) =>
-        {
-            try
-            {
-                return await next(context);
-            }
-            catch (GeneralLedgerException e)
-            {
-                return Results.BadRequest(new { error = new { message = e.Message } });
-            }
-            catch (AbpAuthorizationException e)
-            {
-                return Results.Json(new { error = new { message = e.Message } }, statusCode: 403);
-            }
-        });
+        var api = endpoints.MapGroup("/api/general-ledger").RequireAuthorization().AddEndpointFilter(HandleErrorsAsync);
+        MapChartOfAccountsImport(endpoints.MapGroup("/api/generalledger/ChartOfAccountsImport").AddEndpointFilter(HandleErrorsAsync));
         MapLedger(api);
         MapExpenses(api);
         MapCashBank(api);
@@ -41,6 +28,22 @@ public static partial class GeneralLedgerApi
         MapPayables(api);
         MapFixedAssets(api);
         MapOpeningBalanceBatches(api);
+    }
+
+    private static async ValueTask<object> HandleErrorsAsync(EndpointFilterInvocationContext context, EndpointFilterDelegate next)
+    {
+        try
+        {
+            return await next(context);
+        }
+        catch (GeneralLedgerException e)
+        {
+            return Results.BadRequest(new { error = new { message = e.Message } });
+        }
+        catch (AbpAuthorizationException e)
+        {
+            return Results.Json(new { error = new { message = e.Message } }, statusCode: 403);
+        }
     }
 
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>

@@ -28,8 +28,7 @@ public static partial class GeneralLedgerApi
             .RequireAuthorization(GeneralLedgerPermissions.FixedAssets.RunDepreciation);
         assets.MapPost("/import", async (IFormFile file, [FromForm] string offsetAccountId, IFixedAssetsAppService service) =>
             {
-                using var reader = new StreamReader(file?.OpenReadStream() ?? Stream.Null);
-                return await service.ImportAsync(await reader.ReadToEndAsync(), Guid.TryParse(offsetAccountId, out var id) ? id : null);
+                return await service.ImportAsync(await ReadTextAsync(file), Guid.TryParse(offsetAccountId, out var id) ? id : null);
             })
             .RequireAuthorization(GeneralLedgerPermissions.FixedAssets.Import).DisableAntiforgery();
     }

@@ -46,6 +46,13 @@ public static partial class GeneralLedgerApi
         }
     }
 
+    /// <summary>The text of an uploaded file; empty when none came.</summary>
+    internal static async Task<string> ReadTextAsync(IFormFile file)
+    {
+        using var reader = new StreamReader(file?.OpenReadStream() ?? Stream.Null);
+        return await reader.ReadToEndAsync();
+    }
+
     /// <summary>The message a failed posting gives, as a 400; otherwise the journal's id.</summary>
     internal static IResult Posted(PostingResult result) =>
         result.IsSuccess ? Results.Ok(new { journalId = result.JournalId }) : Results.BadRequest(new { error = new { message = result.Message } });

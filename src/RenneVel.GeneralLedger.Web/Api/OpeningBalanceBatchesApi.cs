@@ -19,10 +19,9 @@ public static partial class GeneralLedgerApi
         batches.MapPost("/upload", async (IFormFile file, [FromForm] DateTime asOfDate, [FromForm] DateTime postingDate, [FromForm] string roundingRole,
                 [FromForm] string description, IOpeningBalanceBatchAppService service) =>
             {
-                using var reader = new StreamReader(file?.OpenReadStream() ?? Stream.Null);
                 return await service.UploadAsync(new OpeningBalanceUploadInput
                 {
-                    FileName = file?.FileName, Content = await reader.ReadToEndAsync(), AsOfDate = asOfDate, PostingDate = postingDate, RoundingRole = roundingRole, Description = description
+                    FileName = file?.FileName, Content = await ReadTextAsync(file), AsOfDate = asOfDate, PostingDate = postingDate, RoundingRole = roundingRole, Description = description
                 });
             })
             .RequireAuthorization(GeneralLedgerPermissions.OpeningBalanceBatches.Create).DisableAntiforgery();

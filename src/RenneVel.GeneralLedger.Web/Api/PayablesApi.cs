@@ -19,8 +19,7 @@ public static partial class GeneralLedgerApi
             .RequireAuthorization(GeneralLedgerPermissions.Payables.Settle);
         api.MapPost("/payables/import-opening", async (IFormFile file, [FromForm] string offsetAccountId, IPayablesAppService service, ICurrentAuthorityBranch branch) =>
             {
-                using var reader = new StreamReader(file?.OpenReadStream() ?? Stream.Null);
-                return new { imported = await service.ImportOpeningAsync(await reader.ReadToEndAsync(), Guid.TryParse(offsetAccountId, out var id) ? id : null, branch.Id) };
+                return new { imported = await service.ImportOpeningAsync(await ReadTextAsync(file), Guid.TryParse(offsetAccountId, out var id) ? id : null, branch.Id) };
             })
             .RequireAuthorization(GeneralLedgerPermissions.Payables.ImportOpening).DisableAntiforgery();
 

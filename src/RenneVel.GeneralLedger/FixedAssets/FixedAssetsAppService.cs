@@ -182,7 +182,7 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
         }
         var result = new FixedAssetImportResultDto();
         var assets = new List<FixedAsset>();
-        var rows = (csv ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => l.Split(',').Select(c => c.Trim().Trim('"')).ToArray()).ToList();
+        var rows = CsvRows.Read(csv);
         foreach (var (cells, number) in rows.Select((cells, i) => (cells, i + 1)))
         {
             if (number == 1 && cells.Length == 5 && !decimal.TryParse(cells[4], out _))

@@ -73,7 +73,7 @@ public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPo
         var batch = New(OpeningBalanceBatchKind.TrialBalanceUpload, input.AsOfDate, input.PostingDate, input.Description);
         batch.SourceFileName = input.FileName;
         var accounts = await db.Accounts.ToDictionaryAsync(a => a.Code, a => a.Id);
-        var rows = (input.Content ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => l.Split(',').Select(c => c.Trim().Trim('"')).ToArray()).ToList();
+        var rows = CsvRows.Read(input.Content);
         foreach (var (cells, number) in rows.Select((cells, i) => (cells, i + 1)))
         {
             decimal debit = 0, credit = 0;

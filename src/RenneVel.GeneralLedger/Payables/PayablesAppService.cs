@@ -100,7 +100,7 @@ public class PayablesAppService(GeneralLedgerDbContext db, IJournalPostingServic
             throw new GeneralLedgerException("Choose the account the opening payables are set against.");
         }
         var payables = new List<Payable>();
-        var rows = (csv ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => l.Split(',').Select(c => c.Trim().Trim('"')).ToArray()).ToList();
+        var rows = CsvRows.Read(csv);
         foreach (var (cells, number) in rows.Select((cells, i) => (cells, i + 1)))
         {
             if (number == 1 && cells.Length == 4 && !decimal.TryParse(cells[3], out _))

@@ -50,7 +50,8 @@ public interface ICashBankAppService
     Task<List<CashBankReconciliation>> GetReconciliationsAsync();
 }
 
-public class CashBankAppService(GeneralLedgerDbContext db, IJournalPostingService posting, IAccountRolesAppService roles, ICurrentAuthorityBranch branch)
+public class CashBankAppService(GeneralLedgerDbContext db, IJournalPostingService posting, IAccountRolesAppService roles, ICurrentAuthorityBranch branch,
+    IJournalsAppService journals)
     : ICashBankAppService, ITransientDependency
 {
     public async Task<List<CashBankAccountDto>> GetListAsync(string code, string arabicName, string englishName)
@@ -110,10 +111,7 @@ public class CashBankAppService(GeneralLedgerDbContext db, IJournalPostingServic
     {
         var cashBank = await FindAsync(input.CashBankAccountId);
         var date = input.Date == default ? DateTime.Today : input.Date.Date;
-        var lines = await (from line in db.JournalLines
-                           join journal in db.Journals on line.JournalId equals journal.Id
-                           where line.AccountId == cashBank.AccountId && journal.Date <= date
-                           select new { line.Debit, line.Credit }).ToListAsync();
+        var lines = await journals.GetLinesAsync(new LedgerFilterInput { To = date, AccountId = cashBank.AccountId });
         var reconciliation = new CashBankReconciliation
         {
             Id = Guid.NewGuid(), CashBankAccountId = cashBank.Id, Date = date, StatementBalance = input.StatementBalance,

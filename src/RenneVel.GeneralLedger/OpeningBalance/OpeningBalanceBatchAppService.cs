@@ -10,7 +10,8 @@ namespace RenneVel.GeneralLedger.OpeningBalance;
 /// Opening balance batches: drafts from a trial balance file, a cutover to zero or a patient reconciliation; a draft posts
 /// as one balanced journal once its lines are sound and, where it requires approval, it is approved.
 /// </summary>
-public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPostingService posting) : IOpeningBalanceBatchAppService, ITransientDependency
+public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPostingService posting, IJournalsAppService journals)
+    : IOpeningBalanceBatchAppService, ITransientDependency
 {
     /// <summary>The largest difference of an upload that its rounding role's account takes.</summary>
     public const decimal RoundingTolerance = 1m;
@@ -18,10 +19,14 @@ public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPo
     public async Task<Result<OpeningBalanceBatchDetailDto>> GetAsync(Guid id)
     {
         var batch = await FindAsync(id);
-        if (batch == null)
-        {
-            return Result<OpeningBalanceBatchDetailDto>.Failure("The opening balance batch was not found.");
-        }
+        return batch == null
+            ? Result<OpeningBalanceBatchDetailDto>.Failure("The opening balance batch was not found.")
+            : Result<OpeningBalanceBatchDetailDto>.Success(await DetailAsync(batch));
+    }
+
+    /// <summary>The batch with its lines' accounts, and the issues that keep it from being posted.</summary>
+    private async Task<OpeningBalanceBatchDetailDto> DetailAsync(OpeningBalanceBatch batch)
+    {
         var accounts = await db.Accounts.ToDictionaryAsync(a => a.Id);
         var parents = accounts.Values.Where(a => a.ParentId != null).Select(a => a.ParentId.Value).ToHashSet();
         var lines = batch.Lines.OrderBy(l => l.LineNumber).Select(l =>
@@ -45,11 +50,11 @@ public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPo
         {
             issues.Add("The batch has no lines.");
         }
-        return Result<OpeningBalanceBatchDetailDto>.Success(new OpeningBalanceBatchDetailDto
+        return new OpeningBalanceBatchDetailDto
         {
             Batch = ToDto(batch), Lines = lines, Issues = issues, RoundingTolerance = RoundingTolerance,
             CanPost = issues.Count == 0 && (!batch.RequiresApproval || batch.ApprovedAt != null)
-        });
+        };
     }
 
     public async Task<Result<List<OpeningBalanceRoleAccountDto>>> GetRoleAccountsAsync()
@@ -130,10 +135,7 @@ public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPo
         {
             return Result<OpeningBalanceBatchDto>.Failure("No account is set for the role AccountsReceivable; set it under Account roles.");
         }
-        var lines = await (from line in db.JournalLines
-                           join journal in db.Journals on line.JournalId equals journal.Id
-                           where line.AccountId == receivable && journal.Date <= cutoffDate.Date
-                           select new { line.Debit, line.Credit }).ToListAsync();
+        var lines = await journals.GetLinesAsync(new LedgerFilterInput { To = cutoffDate, AccountId = receivable });
         return Result<OpeningBalanceBatchDto>.Success(ToDto(new OpeningBalanceBatch
         {
             LedgerPatientReceivable = lines.Sum(l => l.Debit), LedgerPatientCredit = lines.Sum(l => l.Credit)
@@ -185,7 +187,7 @@ public class OpeningBalanceBatchAppService(GeneralLedgerDbContext db, IJournalPo
         {
             return Result<Guid>.Failure("The batch must be approved before it is posted.");
         }
-        var detail = (await GetAsync(id)).Value;
+        var detail = await DetailAsync(batch);
         if (detail.Issues.Count > 0)
         {
             return Result<Guid>.Failure([.. detail.Issues]);

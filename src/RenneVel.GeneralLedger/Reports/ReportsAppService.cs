@@ -160,11 +160,9 @@ public interface IReportsAppService
 }
 
 /// <summary>The reports, computed from the posted journals.</summary>
-public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppService roles, IJournalPostingService posting)
+public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppService roles, IJournalPostingService posting, IJournalsAppService journals)
     : IReportsAppService, ITransientDependency
 {
-    private record Line(Guid AccountId, DateTime Date, Guid? BranchId, string Reference, string Description, string Source, decimal Debit, decimal Credit);
-
     public async Task<TrialBalanceDto> GetTrialBalanceAsync(TrialBalanceInput input)
     {
         var lines = await LinesAsync(input);
@@ -209,11 +207,12 @@ public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppServic
         var revenue = rows.Where(r => r.Type == AccountType.Revenue).Sum(r => r.Amount);
         var expenses = rows.Where(r => r.Type == AccountType.Expense).Sum(r => r.Amount);
         List<ReportRowDto> Of(AccountType type) => rows.Where(r => r.Type == type && r.Amount != 0).ToList();
+        var (assets, liabilities, equity) = (Of(AccountType.Asset), Of(AccountType.Liability), Of(AccountType.Equity));
         return new BalanceSheetDto
         {
-            Assets = Of(AccountType.Asset), Liabilities = Of(AccountType.Liability), Equity = Of(AccountType.Equity),
-            TotalAssets = Of(AccountType.Asset).Sum(r => r.Amount), TotalLiabilities = Of(AccountType.Liability).Sum(r => r.Amount),
-            TotalEquity = Of(AccountType.Equity).Sum(r => r.Amount), CurrentResult = revenue - expenses
+            Assets = assets, Liabilities = liabilities, Equity = equity,
+            TotalAssets = assets.Sum(r => r.Amount), TotalLiabilities = liabilities.Sum(r => r.Amount),
+            TotalEquity = equity.Sum(r => r.Amount), CurrentResult = revenue - expenses
         };
     }
 
@@ -298,7 +297,7 @@ public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppServic
         }
         var receivables = (await GetArAgingAsync(input.AsOf)).Totals;
         var existing = input.AllowanceAccountId == null ? 0
-            : (await LinesAsync(new ReportInput { To = input.AsOf })).Where(l => l.AccountId == input.AllowanceAccountId).Sum(l => l.Credit - l.Debit);
+            : (await journals.GetLinesAsync(new LedgerFilterInput { To = input.AsOf, AccountId = input.AllowanceAccountId })).Sum(l => l.Credit - l.Debit);
         return new DoubtfulClaimsProvisionDto
         {
             Receivables = receivables,
@@ -346,19 +345,13 @@ public class ReportsAppService(GeneralLedgerDbContext db, IAccountRolesAppServic
     }
 
     /// <summary>The lines up to the end of the period, of the chosen branch.</summary>
-    private async Task<List<Line>> LinesAsync(ReportInput input)
+    private async Task<List<LedgerLineDto>> LinesAsync(ReportInput input)
     {
         if (input.From > input.To)
         {
             throw new GeneralLedgerException("The start date is after the end date.");
         }
-        var to = input.To?.Date;
-        var lines = await (from line in db.JournalLines
-                           join journal in db.Journals on line.JournalId equals journal.Id
-                           where to == null || journal.Date <= to
-                           orderby journal.Date
-                           select new Line(line.AccountId, journal.Date, journal.BranchId, journal.Reference, journal.Description, journal.Source, line.Debit, line.Credit))
-            .ToListAsync();
+        var lines = await journals.GetLinesAsync(new LedgerFilterInput { To = input.To });
         return string.IsNullOrEmpty(input.Branch) ? lines
             : input.Branch == "unassigned" ? lines.Where(l => l.BranchId == null).ToList()
             : Guid.TryParse(input.Branch, out var branchId) ? lines.Where(l => l.BranchId == branchId).ToList()

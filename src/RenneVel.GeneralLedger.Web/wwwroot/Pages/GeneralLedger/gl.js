@@ -29,8 +29,12 @@ window.gl = {
         return promise.then(done).catch(function (e) { gl.message(e.message, false); });
     },
     query: function (form) {
-        var values = $(form).serializeArray().filter(function (f) { return f.value !== ''; });
-        return values.length ? '?' + $.param(values) : '';
+        return gl.params(gl.values(form));
+    },
+    // The query string of the values that are set; empty, null and undefined ones are left out.
+    params: function (values) {
+        var set = Object.keys(values).filter(function (k) { return values[k] !== '' && values[k] !== null && values[k] !== undefined; });
+        return set.length ? '?' + $.param(set.map(function (k) { return { name: k, value: values[k] }; })) : '';
     },
     // Loads a modal page, shows its modal and runs its page scripts; "gl:saved" on the document tells the list to reload.
     openModal: async function (url) {
@@ -54,11 +58,15 @@ window.gl = {
         });
         $select.val(selected || '');
     },
-    // Posts a money movement of a cash/bank modal; a message shows under the first field.
-    saveMovement: function (url, input, modal, errorField) {
-        gl.api('POST', url, input)
+    // Sends a modal's input; success closes the modal, a failure shows its message in the error field.
+    save: function (method, url, input, modal, errorField) {
+        gl.api(method, url, input)
             .then(function () { gl.closeModal(modal); })
             .catch(function (e) { $(errorField).text(e.message); });
+    },
+    // Creates (no id) or updates (an id) with a modal's input.
+    saveById: function (url, id, input, modal, errorField) {
+        gl.save(id ? 'PUT' : 'POST', url + (id ? '/' + id : ''), input, modal, errorField);
     },
     // The named fields of a form as an object; empty fields are null.
     values: function (form) {

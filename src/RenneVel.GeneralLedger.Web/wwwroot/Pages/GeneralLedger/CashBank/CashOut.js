@@ -3,7 +3,7 @@
     await gl.fillCashBank('#cashOutWalletSelect');
     await gl.fillCashBank('#cashOutBankSelect');
     $('#btnCashOutSave').on('click', function () {
-        gl.saveMovement('/cash-bank/cash-out', {
+        gl.save('POST', '/cash-bank/cash-out', {
             fromId: $('#cashOutWalletSelect').val() || null, toId: $('#cashOutBankSelect').val() || null,
             amount: Number($('#cashOutGross').val()) || 0, fee: Number($('#cashOutFee').val()) || 0,
             referenceId: $('#cashOutReferenceId').val(), notes: $('#cashOutNotes').val()

@@ -2,8 +2,6 @@
 (function () {
     $('#btnCreateSave').on('click', function () {
         var input = { code: $('#createCode').val(), arabicName: $('#createArabicName').val(), englishName: $('#createEnglishName').val() };
-        gl.api('POST', '/cash-bank', input)
-            .then(function () { gl.closeModal('#cashBankCreateModal'); })
-            .catch(function (e) { $('#createCode-error').text(e.message); });
+        gl.save('POST', '/cash-bank', input, '#cashBankCreateModal', '#createCode-error');
     });
 })();

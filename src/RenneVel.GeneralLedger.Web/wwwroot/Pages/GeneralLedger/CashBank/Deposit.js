@@ -3,7 +3,7 @@
     await gl.fillCashBank('#depositBranchSelect');
     await gl.fillCashBank('#depositAccountSelect');
     $('#btnDepositSave').on('click', function () {
-        gl.saveMovement('/cash-bank/deposit', {
+        gl.save('POST', '/cash-bank/deposit', {
             fromId: $('#depositBranchSelect').val() || null, toId: $('#depositAccountSelect').val() || null,
             amount: Number($('#depositAmount').val()) || 0, referenceId: $('#depositReferenceId').val(), notes: $('#depositNotes').val()
         }, '#cashBankDepositModal', '#depositBranchSelect-error');

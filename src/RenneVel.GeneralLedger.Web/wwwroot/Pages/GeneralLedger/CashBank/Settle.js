@@ -2,7 +2,7 @@
 (async function () {
     await gl.fillCashBank('#settleAccountSelect');
     $('#btnSettleSave').on('click', function () {
-        gl.saveMovement('/cash-bank/settle', {
+        gl.save('POST', '/cash-bank/settle', {
             toId: $('#settleAccountSelect').val() || null, amount: Number($('#settleGross').val()) || 0, fee: Number($('#settleFee').val()) || 0,
             referenceId: $('#settleReferenceId').val(), notes: $('#settleNotes').val()
         }, '#cardSettleModal', '#settleAccountSelect-error');

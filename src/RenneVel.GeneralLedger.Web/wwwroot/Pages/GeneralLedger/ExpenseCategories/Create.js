@@ -8,8 +8,6 @@
     });
     $('#btnCreateCategorySave').on('click', function () {
         var input = { name: $('#createCategoryName').val(), accountId: $('#createCategoryAccount').val() || null, isActive: true };
-        gl.api('POST', '/expense-categories', input)
-            .then(function () { gl.closeModal('#expenseCategoryCreateModal'); })
-            .catch(function (e) { $('#createCategoryName-error').text(e.message); });
+        gl.save('POST', '/expense-categories', input, '#expenseCategoryCreateModal', '#createCategoryName-error');
     });
 })();

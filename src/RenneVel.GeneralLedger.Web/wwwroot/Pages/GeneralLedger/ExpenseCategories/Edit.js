@@ -15,8 +15,6 @@
             name: $('#editCategoryName').val(), accountId: $('#editCategoryAccount').val() || null, isActive: category.isActive,
             repostExisting: $('#editRepostExisting').is(':checked') && !$('#editRepostChoice').hasClass('d-none')
         };
-        gl.api('PUT', '/expense-categories/' + id, input)
-            .then(function () { gl.closeModal('#expenseCategoryEditModal'); })
-            .catch(function (e) { $('#editCategoryName-error').text(e.message); });
+        gl.save('PUT', '/expense-categories/' + id, input, '#expenseCategoryEditModal', '#editCategoryName-error');
     });
 })();

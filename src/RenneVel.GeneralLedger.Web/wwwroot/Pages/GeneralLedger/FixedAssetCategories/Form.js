@@ -15,8 +15,6 @@
         var input = gl.values('#assetCategoryForm');
         input.usefulLifeMonths = Number(input.usefulLifeMonths) || 0;
         input.isActive = $('#categoryActive').is(':checked');
-        gl.api(id ? 'PUT' : 'POST', '/fixed-asset-categories' + (id ? '/' + id : ''), input)
-            .then(function () { gl.closeModal('#assetCategoryModal'); })
-            .catch(function (e) { $('#assetCategory-error').text(e.message); });
+        gl.saveById('/fixed-asset-categories', id, input, '#assetCategoryModal', '#assetCategory-error');
     });
 })();

@@ -8,8 +8,6 @@
         var input = gl.values('#fixedAssetCreateForm');
         input.cost = Number(input.cost) || 0;
         input.acquisitionDate = input.acquisitionDate || '0001-01-01';
-        gl.api('POST', '/fixed-assets', input)
-            .then(function () { gl.closeModal('#fixedAssetCreateModal'); })
-            .catch(function (e) { $('#createAsset-error').text(e.message); });
+        gl.save('POST', '/fixed-assets', input, '#fixedAssetCreateModal', '#createAsset-error');
     });
 })();

@@ -6,8 +6,7 @@ $(function () {
 
     function load() {
         var values = { code: $('#filterCode').val(), name: $('#filterName').val(), assetCategoryId: $('#filterCategory').val(), status: $('#filterStatus').val() };
-        var query = Object.keys(values).filter(function (k) { return values[k]; }).map(function (k) { return k + '=' + encodeURIComponent(values[k]); }).join('&');
-        gl.run(gl.api('GET', '/fixed-assets?' + query), function (assets) {
+        gl.run(gl.api('GET', '/fixed-assets' + gl.params(values)), function (assets) {
             var $table = $('#fixedAssetTable').empty().append('<thead><tr><th>Number</th><th>Name</th><th>Category</th><th>Acquired</th><th class="text-end">Cost</th>'
                 + '<th class="text-end">Accumulated depreciation</th><th class="text-end">Net book value</th><th>Status</th><th></th></tr></thead>');
             var $body = $('<tbody>').appendTo($table);

@@ -5,8 +5,7 @@ $(function () {
     var statuses = { 1: 'Draft', 2: 'Posted', 3: 'Reversed' };
 
     function load() {
-        var query = [['kind', $('#filterBatchKind').val()], ['status', $('#filterBatchStatus').val()]].filter(function (p) { return p[1]; }).map(function (p) { return p.join('='); }).join('&');
-        gl.run(gl.api('GET', '/opening-balance-batches?' + query), function (batches) {
+        gl.run(gl.api('GET', '/opening-balance-batches' + gl.params({ kind: $('#filterBatchKind').val(), status: $('#filterBatchStatus').val() })), function (batches) {
             var $table = $('#openingBalanceBatchTable').empty().append('<thead><tr><th>Kind</th><th>Status</th><th>As of</th><th>Posting date</th>'
                 + '<th class="text-end">Debit</th><th class="text-end">Credit</th><th>Description</th><th></th></tr></thead>');
             var $body = $('<tbody>').appendTo($table);

@@ -4,8 +4,7 @@ $(function () {
 
     function load() {
         var values = { status: $('#filterStatus').val(), from: $('#filterPayableDateFrom').val(), to: $('#filterPayableDateTo').val(), outstandingOnly: $('#filterOutstandingOnly').is(':checked') || '' };
-        var query = Object.keys(values).filter(function (k) { return values[k] !== ''; }).map(function (k) { return k + '=' + values[k]; }).join('&');
-        gl.run(gl.api('GET', '/payables?' + query), function (payables) {
+        gl.run(gl.api('GET', '/payables' + gl.params(values)), function (payables) {
             var $table = $('#payableTable').empty().append('<thead><tr><th>Supplier</th><th>Document</th><th>Date</th><th class="text-end">Amount</th>'
                 + '<th class="text-end">Paid</th><th class="text-end">Open balance</th><th>Status</th><th></th></tr></thead>');
             var $body = $('<tbody>').appendTo($table);

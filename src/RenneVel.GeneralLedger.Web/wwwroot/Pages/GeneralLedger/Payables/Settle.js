@@ -19,6 +19,6 @@
         if (payer[1]) {
             input[payer[0]] = payer[1];
         }
-        gl.saveMovement('/payables/settle', input, '#payableSettleModal', '#settleAmount-error');
+        gl.save('POST', '/payables/settle', input, '#payableSettleModal', '#settleAmount-error');
     });
 })();

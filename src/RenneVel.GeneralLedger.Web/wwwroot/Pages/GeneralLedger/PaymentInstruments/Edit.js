@@ -16,8 +16,6 @@
             settlementAccountId: $('#editSettlementAccount').val() || '00000000-0000-0000-0000-000000000000',
             requireProof: $('#editRequireProof').is(':checked'), isActive: $('#editIsActive').is(':checked')
         };
-        gl.api(id ? 'PUT' : 'POST', '/payment-instruments' + (id ? '/' + id : ''), input)
-            .then(function () { gl.closeModal('#instrumentEditModal'); })
-            .catch(function (e) { $('#editDisplayName-error').text(e.message); });
+        gl.saveById('/payment-instruments', id, input, '#instrumentEditModal', '#editDisplayName-error');
     });
 })();

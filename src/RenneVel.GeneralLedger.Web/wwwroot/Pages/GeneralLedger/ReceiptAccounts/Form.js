@@ -13,8 +13,6 @@
             name: $('#receiptAccountName').val(), kind: $('#receiptAccountKind').val(), isActive: $('#receiptAccountActive').is(':checked'),
             accountId: $('#receiptAccountLedger').val() || '00000000-0000-0000-0000-000000000000'
         };
-        gl.api(id ? 'PUT' : 'POST', '/receipt-accounts' + (id ? '/' + id : ''), input)
-            .then(function () { gl.closeModal('#receiptAccountModal'); })
-            .catch(function (e) { $('#receiptAccountName-error').text(e.message); });
+        gl.saveById('/receipt-accounts', id, input, '#receiptAccountModal', '#receiptAccountName-error');
     });
 })();

@@ -2,8 +2,7 @@
 $(function () {
     function load() {
         var values = { cashBankAccountId: $('#cashBankAccount').val(), from: $('#fromDate').val(), to: $('#toDate').val() };
-        var query = Object.keys(values).filter(function (k) { return values[k]; }).map(function (k) { return k + '=' + values[k]; }).join('&');
-        gl.run(gl.api('GET', '/reports/bank-reconciliation?' + query), function (result) {
+        gl.run(gl.api('GET', '/reports/bank-reconciliation' + gl.params(values)), function (result) {
             $('#gl-message').attr('class', '').text('');
             $('#openingBalance').text(gl.money(result.openingBalance));
             $('#openingRow').show();

@@ -6,7 +6,7 @@ $(function () {
 
     function query() {
         var values = { from: $('#dateFrom').val(), to: $('#dateTo').val(), branch: $('#branchFilter').val(), level: $('#levelFilter').val(), showZeroRows: $('#showZeroRows').is(':checked') };
-        return '?' + $.param(Object.keys(values).filter(function (k) { return values[k] !== ''; }).map(function (k) { return { name: k, value: values[k] }; }));
+        return gl.params(values);
     }
 
     function load() {

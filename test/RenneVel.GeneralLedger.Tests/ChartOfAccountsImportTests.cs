@@ -22,7 +22,7 @@ public class ChartOfAccountsImportTests
         workbook.SaveAs(stream);
         using var form = new MultipartFormDataContent
         {
-            { new ByteArrayContent(stream.ToArray()), "file", "accounts.xlsx" }, { new StringContent(parkUnmapped.ToString()), "parkUnmapped" },
+            { new ByteArrayContent(stream.ToArray()), "file", "accounts.xlsx" }, { new StringContent(parkUnmapped.ToString()), "parkUnmapped" }, { new StringContent("41"), "contraCodes" },
             { new StringContent("""[{"code":"4","type":4}]"""), "roots" }
         };
         var response = await client.PostAsync("/api/generalledger/ChartOfAccountsImport/" + action, form);
@@ -45,6 +45,7 @@ public class ChartOfAccountsImportTests
         var before = await Chart(client);
         var (status, _) = await Send(client, "Import", rows);
         var chart = await Chart(client);
+        var (_, again) = await Send(client, "Validate", rows);
 
         Assert.True(preview.GetProperty("ready").GetBoolean());
         Assert.Equal((4, 1), (preview.GetProperty("willCreate").GetInt32(), preview.GetProperty("willUpdate").GetInt32()));
@@ -56,6 +57,9 @@ public class ChartOfAccountsImportTests
         Assert.Equal(chart["10"].GetProperty("id").GetString(), chart["101"].GetProperty("parentId").GetString());
         Assert.Equal(chart["4"].GetProperty("id").GetString(), chart["41"].GetProperty("parentId").GetString());
         Assert.Equal(4, chart["41"].GetProperty("type").GetInt32());
+        Assert.Equal(("Debit", "Credit", "Debit"), (chart["41"].GetProperty("nature").GetString(), chart["4"].GetProperty("nature").GetString(), chart["101"].GetProperty("nature").GetString()));
+        Assert.True(again.GetProperty("ready").GetBoolean());
+        Assert.Equal(5, again.GetProperty("willKeep").GetInt32());
         Assert.Equal(cash, (await client.Get("/account-roles")).EnumerateArray().Single(r => r.GetProperty("name").GetString() == "CashAndBank").GetProperty("accountId").GetString());
         Assert.Equal(200, (int)(await client.GetAsync("/GeneralLedger/ChartOfAccountsImport")).StatusCode);
     }

@@ -16,14 +16,14 @@ public class ExpenseTests
         var cash = await client.Account("11", 1);
         var category = (await client.Post("/expense-categories", new { name = "Rent", accountId = rent, isActive = true })).GetProperty("id").GetString();
 
-        var id = (await client.Post("/expenses", new { categoryId = category, amount = 40m, payingAccountId = cash, note = "January" })).GetProperty("id").GetString();
-        await client.Send(HttpMethod.Put, $"/expenses/{id}", new { categoryId = category, amount = 50m, payingAccountId = cash, note = "January" });
+        var id = (await client.Post("/expenses", new { date = "2026-03-15", categoryId = category, amount = 40m, payingAccountId = cash, note = "March" })).GetProperty("id").GetString();
+        await client.Send(HttpMethod.Put, $"/expenses/{id}", new { date = "2026-04-15", categoryId = category, amount = 50m, payingAccountId = cash, note = "April" });
         var expense = await client.Get($"/expenses/{id}");
 
         Assert.Equal(50m, await Balance(client, rent));
         Assert.Equal(-50m, await Balance(client, cash));
         Assert.Equal(JsonValueKind.String, expense.GetProperty("branchId").ValueKind);
-        Assert.Equal(3, (await client.Get("/journals")).GetArrayLength());
+        Assert.Equal(["2026-03-15", "2026-03-15", "2026-04-15"], (await client.Get("/journals")).EnumerateArray().Select(j => j.GetProperty("date").GetString()[..10]).Order());
     }
 
     [Fact]

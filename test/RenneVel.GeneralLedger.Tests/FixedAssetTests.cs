@@ -40,13 +40,15 @@ public class FixedAssetTests
     {
         using var factory = new HostFactory();
         var client = factory.Client();
+        var headOffice = Regex.Match(await client.GetStringAsync("/GeneralLedger/Reports/TrialBalance"), "<option value=\"([^\"]+)\">Head office<").Groups[1].Value;
+        client.DefaultRequestHeaders.Add("Cookie", "BranchId=" + headOffice);
         var (category, equipment, accumulated, expense, bank) = await Setup(client, 10);
         var id = await Asset(client, category, bank, 1000m);
 
-        var depreciation = await client.Post("/fixed-assets/run-depreciation", new { asOf = "2026-04-20" });
+        var depreciation = await factory.Client().Post("/fixed-assets/run-depreciation", new { asOf = "2026-04-20" });
         var edited = await PostPage(client, "Edit", id, new() { ["ViewModel.Name"] = "Laser printer", ["ViewModel.SelectedAssetCategoryId"] = category });
         var noName = await PostPage(client, "Edit", id, new() { ["ViewModel.Name"] = "" });
-        Dictionary<string, string> Disposal(string account) => new() { ["ViewModel.DisposalDate"] = "2026-05-01", ["ViewModel.Proceeds"] = "500", ["ViewModel.SelectedAccountId"] = account };
+        Dictionary<string, string> Disposal(string account) => new() { ["ViewModel.DisposalDate"] = "2026-05-01", ["ViewModel.Proceeds"] = "500", ["ViewModel.SelectedAccountId"] = account, ["ViewModel.Notes"] = "Sold" };
         var noAccount = await PostPage(client, "Dispose", id, Disposal(null));
         var disposed = await PostPage(client, "Dispose", id, Disposal(bank));
         var again = await PostPage(client, "Dispose", id, Disposal(bank));
@@ -62,6 +64,9 @@ public class FixedAssetTests
         Assert.Equal(302, (int)disposePage.StatusCode);
         Assert.Equal(("Laser printer", 2, 700m), (asset.GetProperty("name").GetString(), asset.GetProperty("status").GetInt32(), asset.GetProperty("netBookValue").GetDecimal()));
         Assert.Equal((0m, 0m, 500m, -500m), (Balance(client, equipment), Balance(client, accumulated), Balance(client, expense), Balance(client, bank)));
+        var journals = (await client.Get("/journals")).EnumerateArray().ToDictionary(j => j.GetProperty("source").GetString());
+        Assert.Equal(headOffice, journals["FixedAssetDepreciation"].GetProperty("branchId").GetString());
+        Assert.Equal("Sold", journals["FixedAssetDisposal"].GetProperty("description").GetString());
         foreach (var page in new[] { "FixedAssets", "FixedAssets/Create", "FixedAssetCategories", "FixedAssetCategories/Create", $"FixedAssetCategories/Edit?Id={category}", "FixedAssetImport" })
         {
             Assert.Equal(200, (int)(await client.GetAsync("/GeneralLedger/" + page)).StatusCode);

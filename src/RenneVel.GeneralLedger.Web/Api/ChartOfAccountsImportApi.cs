@@ -20,7 +20,11 @@ public static partial class GeneralLedgerApi
         import.MapPost("/Import", async ([FromForm] CoaImportForm form, IChartOfAccountsImportAppService service) => await service.ImportAsync(form.ToInput()));
         import.MapPost("/CloseParked", async ([FromForm] CoaImportForm form, IChartOfAccountsImportAppService service) => new { closed = await service.CloseParkedAsync(form.ToInput()) });
         import.MapGet("/Template", async (IChartOfAccountsImportAppService service) => Results.File(await service.GetTemplateAsync(false), XlsxType, "chart-of-accounts-template.xlsx"));
-        import.MapGet("/TemplateSetup", async (IChartOfAccountsImportAppService service) => Results.File(await service.GetTemplateAsync(true), XlsxType, "chart-of-accounts.xlsx"));
+        // The present chart in the import's format: the import page's setup link and the chart of accounts' export button.
+        foreach (var url in new[] { "/TemplateSetup", "/Export" })
+        {
+            import.MapGet(url, async (IChartOfAccountsImportAppService service) => Results.File(await service.GetTemplateAsync(true), XlsxType, "chart-of-accounts.xlsx"));
+        }
     }
 
     private class CoaImportForm

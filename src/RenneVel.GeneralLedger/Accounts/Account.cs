@@ -11,6 +11,9 @@ public class Account
     public AccountType Type { get; set; }
     public Guid? ParentId { get; set; }
     public bool IsActive { get; set; } = true;
+    /// <summary>Debit or Credit as the chart of accounts import set it; null takes the type's.</summary>
+    public string Nature { get; set; }
+    public string Side => Nature ?? (Type is AccountType.Asset or AccountType.Expense ? "Debit" : "Credit");
 }
 
 /// <summary>The account that a role of the ledger (payables, receivables, ...) posts to.</summary>

@@ -99,7 +99,7 @@ public class AccountsAppService(GeneralLedgerDbContext db) : IAccountsAppService
         return accounts.Select(a => new AccountDto
         {
             Id = a.Id, Code = a.Code, Name = a.Name, Type = a.Type, ParentId = a.ParentId, IsActive = a.IsActive,
-            IsLeaf = !parents.Contains(a.Id), Balance = balances.GetValueOrDefault(a.Id)
+            IsLeaf = !parents.Contains(a.Id), Balance = balances.GetValueOrDefault(a.Id), Nature = a.Side
         }).ToList();
     }
 }

@@ -27,6 +27,8 @@ public class AccountDto
     public Guid? ParentId { get; set; }
     public bool IsActive { get; set; }
     public bool IsLeaf { get; set; }
+    /// <summary>Debit or Credit.</summary>
+    public string Nature { get; set; }
     /// <summary>Posted debits less credits on this account itself.</summary>
     public decimal Balance { get; set; }
 }

@@ -85,7 +85,7 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
             {
                 db.Accounts.Add(account = new Account { Id = Guid.NewGuid() });
             }
-            (account.Code, account.Name, account.Type) = (row.Code, row.Name, types[row.Number]);
+            (account.Code, account.Name, account.Type, account.Nature) = (row.Code, row.Name, types[row.Number], result.Preview.First(p => p.Code == row.Code).Nature);
             accounts[row.Code] = account;
         }
         var existing = await db.Accounts.ToListAsync();
@@ -156,7 +156,7 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
         var matches = new Dictionary<int, Account>();
         foreach (var row in rows)
         {
-            var match = existing.FirstOrDefault(a => a.Code == (string.IsNullOrEmpty(row.PreviousCode) ? row.Code : row.PreviousCode));
+            var match = existing.FirstOrDefault(a => row.PreviousCode.Length > 0 && a.Code == row.PreviousCode) ?? existing.FirstOrDefault(a => a.Code == row.Code);
             if (match != null)
             {
                 matches[row.Number] = match;
@@ -204,8 +204,9 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
             var oldParent = existing.FirstOrDefault(a => a.Id == match?.ParentId)?.Code ?? "";
             var newParent = fileCodes.TryGetValue(row.ParentCode, out var p) ? p : null;
             var relocated = match != null && oldParent != (newParent == null ? row.ParentCode : matches.GetValueOrDefault(newParent.Number)?.Code ?? row.ParentCode);
-            result.Preview.Add(new CoaImportPreviewRow(match?.Code, row.Code, row.Name, type, debit ^ contra.Any(row.Code.StartsWith) ? "Debit" : "Credit",
-                !parents.Contains(row.Code), match == null ? "Create" : relocated || match.Code != row.Code || match.Name != row.Name || match.Type != type ? "Update" : "Keep", relocated));
+            var side = debit ^ contra.Any(row.Code.StartsWith) ? "Debit" : "Credit";
+            result.Preview.Add(new CoaImportPreviewRow(match?.Code, row.Code, row.Name, type, side, !parents.Contains(row.Code),
+                match == null ? "Create" : relocated || match.Code != row.Code || match.Name != row.Name || match.Type != type || match.Side != side ? "Update" : "Keep", relocated));
             if (relocated)
             {
                 result.Relocations.Add(new CoaImportRelocation(match.Code, row.Code, row.Name, roles.FirstOrDefault(r => r.Value == match.Id).Key));

@@ -114,12 +114,13 @@ public class ExpensesAppService(GeneralLedgerDbContext db, IJournalPostingServic
         await RepostAsync(expense, old, await ApplyAsync(expense, input));
     }
 
-    /// <summary>Posts the mirror of the expense's last journal, then the journal of its present values.</summary>
+    /// <summary>Posts the mirror of the expense's last journal on that journal's date and branch, then the journal of its present values.</summary>
     private async Task RepostAsync(Expense expense, List<JournalLine> old, Guid accountId)
     {
+        var journal = await db.Journals.FindAsync(expense.JournalId);
         var reversal = await posting.PostAsync(new JournalInput
         {
-            Date = expense.Date, BranchId = expense.BranchId, Reference = "Expense correction", Description = expense.Note, Source = "Expense",
+            Date = journal.Date, BranchId = journal.BranchId, Reference = "Expense correction", Description = expense.Note, Source = "Expense",
             Lines = old.Select(l => new JournalLineInput { AccountId = l.AccountId, Debit = l.Credit, Credit = l.Debit }).ToList()
         });
         if (!reversal.IsSuccess)

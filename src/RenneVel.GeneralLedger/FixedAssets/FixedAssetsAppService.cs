@@ -104,7 +104,7 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
             // The asset's cost and depreciation move to the new category's accounts.
             if (from.AssetAccountId != to.AssetAccountId || from.AccumulatedDepreciationAccountId != to.AccumulatedDepreciationAccountId)
             {
-                await PostAsync(asset, "FixedAssetReclassification", asset.AcquisitionDate > DateTime.Today ? asset.AcquisitionDate : DateTime.Today,
+                await PostAsync(asset, "FixedAssetReclassification", asset.AcquisitionDate > DateTime.Today ? asset.AcquisitionDate : DateTime.Today, null,
                     (to.AssetAccountId, asset.Cost), (from.AssetAccountId, -asset.Cost),
                     (from.AccumulatedDepreciationAccountId, asset.AccumulatedDepreciation), (to.AccumulatedDepreciationAccountId, -asset.AccumulatedDepreciation));
             }
@@ -131,7 +131,7 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
         var category = await db.FixedAssetCategories.FindAsync(asset.AssetCategoryId);
         var netBookValue = asset.Cost - asset.AccumulatedDepreciation;
         // A loss (proceeds below net book value) is debited, a gain credited, to the category's depreciation expense account.
-        await PostAsync(asset, "FixedAssetDisposal", input.DisposalDate == default ? DateTime.Today : input.DisposalDate.Date,
+        await PostAsync(asset, "FixedAssetDisposal", input.DisposalDate == default ? DateTime.Today : input.DisposalDate.Date, input.Notes,
             (category.AccumulatedDepreciationAccountId, asset.AccumulatedDepreciation), (input.ProceedsAccountId ?? Guid.Empty, proceeds),
             (category.DepreciationExpenseAccountId, netBookValue - proceeds), (category.AssetAccountId, -asset.Cost));
         asset.Status = FixedAssetStatus.Disposed;
@@ -141,7 +141,7 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
     public async Task<decimal> RunDepreciationAsync(DateTime asOf)
     {
         var categories = await db.FixedAssetCategories.ToDictionaryAsync(c => c.Id);
-        var lines = new List<JournalLineInput>();
+        var lines = new List<(Guid? BranchId, JournalLineInput Line)>();
         var total = 0m;
         foreach (var asset in await db.FixedAssets.Where(a => a.Status == FixedAssetStatus.Active).ToListAsync())
         {
@@ -159,19 +159,29 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
             {
                 asset.Status = FixedAssetStatus.FullyDepreciated;
             }
-            lines.Add(new() { AccountId = category.DepreciationExpenseAccountId, Debit = amount });
-            lines.Add(new() { AccountId = category.AccumulatedDepreciationAccountId, Credit = amount });
+            lines.Add((asset.BranchId, new() { AccountId = category.DepreciationExpenseAccountId, Debit = amount }));
+            lines.Add((asset.BranchId, new() { AccountId = category.AccumulatedDepreciationAccountId, Credit = amount }));
             total += amount;
         }
         if (total == 0)
         {
             throw new GeneralLedgerException("No active asset has depreciation due by this date.");
         }
-        var result = await posting.PostAsync(new JournalInput
+        // One journal per branch: each asset's depreciation posts under the asset's own branch.
+        await using var transaction = await db.Database.BeginTransactionAsync();
+        foreach (var group in lines.GroupBy(l => l.BranchId))
         {
-            Date = asOf.Date, BranchId = branch.Id, Reference = "Depreciation", Source = "FixedAssetDepreciation", Lines = lines
-        });
-        return result.IsSuccess ? total : throw new GeneralLedgerException(result.Message);
+            var result = await posting.PostAsync(new JournalInput
+            {
+                Date = asOf.Date, BranchId = group.Key, Reference = "Depreciation", Source = "FixedAssetDepreciation", Lines = group.Select(l => l.Line).ToList()
+            });
+            if (!result.IsSuccess)
+            {
+                throw new GeneralLedgerException(result.Message);
+            }
+        }
+        await transaction.CommitAsync();
+        return total;
     }
 
     public async Task<FixedAssetImportResultDto> ImportAsync(string csv, Guid? offsetAccountId)
@@ -262,11 +272,11 @@ public class FixedAssetsAppService(GeneralLedgerDbContext db, IJournalPostingSer
     }
 
     /// <summary>Posts the asset's journal; a positive amount is a debit, a negative one a credit.</summary>
-    private async Task PostAsync(FixedAsset asset, string source, DateTime date, params (Guid AccountId, decimal Amount)[] lines)
+    private async Task PostAsync(FixedAsset asset, string source, DateTime date, string description, params (Guid AccountId, decimal Amount)[] lines)
     {
         var result = await posting.PostAsync(new JournalInput
         {
-            Date = date, BranchId = asset.BranchId, Reference = asset.AssetNumber + " " + asset.Name, Source = source,
+            Date = date, BranchId = asset.BranchId, Reference = asset.AssetNumber + " " + asset.Name, Description = description, Source = source,
             Lines = lines.Where(l => l.Amount != 0).Select(l => new JournalLineInput { AccountId = l.AccountId, Debit = Math.Max(l.Amount, 0), Credit = Math.Max(-l.Amount, 0) }).ToList()
         });
         if (!result.IsSuccess)

@@ -4,7 +4,12 @@ $(async function () {
     for (var role of roles) {
         var $select = $('<select class="form-select">').attr('data-role', role.name);
         $('#accountRolesBody').append($('<tr>').append($('<td>').text(role.name), $('<td>').append($select)));
-        await gl.fillAccounts($select, role.accountId);
+        // CashAndBank is the parent of new cash/bank accounts, so it may be a header account.
+        await gl.fillAccounts($select, role.accountId, role.name === 'CashAndBank' ? '' : undefined);
+        if (role.accountId && !$select.val()) {
+            var account = await gl.api('GET', '/accounts/' + role.accountId);
+            $select.append($('<option>').val(account.id).text(account.code + ' ' + account.name)).val(account.id);
+        }
     }
     $('#accountRolesForm').on('submit', function (e) {
         e.preventDefault();

@@ -1,6 +1,7 @@
 // Cash a wallet out into a bank account: gross less the fee lands in the bank, the fee in bank fees.
 (async function () {
     await gl.fillCashBank('#cashOutWalletSelect');
+    $('#cashOutWalletSelect').val($('#cashOutWalletSelect').data('wallet') || '');
     await gl.fillCashBank('#cashOutBankSelect');
     $('#btnCashOutSave').on('click', function () {
         gl.save('POST', '/cash-bank/cash-out', {

@@ -27,7 +27,7 @@ $(function () {
         gl.openModal('/GeneralLedger/CashBank/Fund').then(function () { $('#fundCashBankId').val(id); });
     }).on('click', '.cash-bank-cash-out', function () {
         var id = $(this).data('id');
-        gl.openModal('/GeneralLedger/CashBank/CashOut').then(function () { $('#cashOutWalletSelect').val(id); });
+        gl.openModal('/GeneralLedger/CashBank/CashOut').then(function () { $('#cashOutWalletSelect').data('wallet', id); });
     });
     $('#btnSearch').on('click', load);
     $('#btnClear').on('click', function () { $('.search-filter').val(''); load(); });

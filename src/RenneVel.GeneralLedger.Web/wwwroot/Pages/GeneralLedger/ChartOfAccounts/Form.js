@@ -4,8 +4,8 @@ $(async function () {
     var id = $form.data('account-id');
     var account = id ? await gl.api('GET', '/accounts/' + id) : { parentId: $form.data('parent-id') || null, isActive: true };
     await gl.fillAccounts('#ParentId', account.parentId, '');
-    $('#ParentId option[value="' + id + '"]').remove();
     if (id) {
+        $('#ParentId option[value="' + id + '"]').remove();
         $('#Code').val(account.code);
         $('#Name').val(account.name);
         $('#Type').val(account.type);

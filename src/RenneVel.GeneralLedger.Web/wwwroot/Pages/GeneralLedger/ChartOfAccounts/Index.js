@@ -39,7 +39,7 @@ $(async function () {
                 if (canDeleteAccount && !subs.length) $actions.append($('<a href="#" class="account-row-action text-danger account-delete">Delete</a>').data('id', a.id));
                 $body.append($('<tr>').toggleClass('text-muted', !a.isActive).append(
                     $code, $('<td>').text(a.name), $('<td>'), $('<td class="text-center">').text(types[a.type] || a.type),
-                    $('<td class="text-center">').text(a.type === 1 || a.type === 5 ? 'Debit' : 'Credit'),
+                    $('<td class="text-center">').text(a.nature),
                     $('<td class="text-end">').text(gl.money(total(a))), $('<td class="text-end">').text(subs.length), $actions));
                 if (open) {
                     walk(a.id, depth + 1);
@@ -55,10 +55,8 @@ $(async function () {
     async function load() {
         var result = await gl.api('GET', '/accounts');
         accounts = result.items;
-        if (result.chartOfAccountsType) {
-            $('.alert-info').first().append(document.createTextNode(' (' + result.chartOfAccountsType + ')'));
-        }
         render();
+        return result;
     }
 
     $('#chartOfAccountsBody').on('click', '.account-tree-toggle', function () {
@@ -75,5 +73,8 @@ $(async function () {
     $('#btnCollapseAll').on('click', function () { expanded = {}; render(); });
     $('#btnCreateRootAccount').on('click', function () { location.href = '/GeneralLedger/ChartOfAccounts/Create'; });
     $('#filterAccountText').on('input', render);
-    await load();
+    var first = await load();
+    if (first.chartOfAccountsType) {
+        $('.alert-info').first().append(document.createTextNode(' (' + first.chartOfAccountsType + ')'));
+    }
 });

@@ -15,7 +15,7 @@ $(async function () {
         e.preventDefault();
         var input = {
             date: $('#Date').val() || undefined, categoryId: $categories.val() || null, amount: Number($('#Amount').val()) || 0,
-            payingAccountId: $('#PayingAccountId').val() || null, note: $('#Note').val(), branchId: expense.branchId
+            payingAccountId: $('#PayingAccountId').val() || null, note: $('#Note').val(), branchId: $('#BranchId').val() || expense.branchId
         };
         gl.run(id ? gl.api('PUT', '/expenses/' + id, input) : gl.api('POST', '/expenses', input), function () {
             location.href = '/GeneralLedger/Expenses';

@@ -78,6 +78,7 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
             throw new GeneralLedgerException("The file has issues that block the import: " + string.Join(" ", result.Issues.Where(i => i.Severity == "Error").Select(i => $"Row {i.Row}: {i.Message}")));
         }
         var accounts = new Dictionary<string, Account>();
+        var natures = result.Preview.ToDictionary(p => p.Code, p => p.Nature);
         foreach (var row in rows)
         {
             var account = matches.GetValueOrDefault(row.Number);
@@ -85,7 +86,7 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
             {
                 db.Accounts.Add(account = new Account { Id = Guid.NewGuid() });
             }
-            (account.Code, account.Name, account.Type, account.Nature) = (row.Code, row.Name, types[row.Number], result.Preview.First(p => p.Code == row.Code).Nature);
+            (account.Code, account.Name, account.Type, account.Nature) = (row.Code, row.Name, types[row.Number], natures[row.Code]);
             accounts[row.Code] = account;
         }
         var existing = await db.Accounts.ToListAsync();

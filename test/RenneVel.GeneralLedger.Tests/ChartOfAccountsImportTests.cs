@@ -46,6 +46,9 @@ public class ChartOfAccountsImportTests
         var (status, _) = await Send(client, "Import", rows);
         var chart = await Chart(client);
         var (_, again) = await Send(client, "Validate", rows);
+        await client.Send(HttpMethod.Put, "/accounts/" + chart["4"].GetProperty("id").GetString(), new { code = "4", name = "Revenue", type = 5 });
+        await client.Send(HttpMethod.Put, "/accounts/" + chart["41"].GetProperty("id").GetString(), new { code = "41", name = "Returns", type = 4, parentId = chart["4"].GetProperty("id").GetString() });
+        var edited = await Chart(client);
 
         Assert.True(preview.GetProperty("ready").GetBoolean());
         Assert.Equal((4, 1), (preview.GetProperty("willCreate").GetInt32(), preview.GetProperty("willUpdate").GetInt32()));
@@ -58,6 +61,7 @@ public class ChartOfAccountsImportTests
         Assert.Equal(chart["4"].GetProperty("id").GetString(), chart["41"].GetProperty("parentId").GetString());
         Assert.Equal(4, chart["41"].GetProperty("type").GetInt32());
         Assert.Equal(("Debit", "Credit", "Debit"), (chart["41"].GetProperty("nature").GetString(), chart["4"].GetProperty("nature").GetString(), chart["101"].GetProperty("nature").GetString()));
+        Assert.Equal(("Debit", "Debit"), (edited["4"].GetProperty("nature").GetString(), edited["41"].GetProperty("nature").GetString()));
         Assert.True(again.GetProperty("ready").GetBoolean());
         Assert.Equal(5, again.GetProperty("willKeep").GetInt32());
         Assert.Equal(cash, (await client.Get("/account-roles")).EnumerateArray().Single(r => r.GetProperty("name").GetString() == "CashAndBank").GetProperty("accountId").GetString());

@@ -85,6 +85,10 @@ public class AccountsAppService(GeneralLedgerDbContext db) : IAccountsAppService
         }
         account.Code = code;
         account.Name = input.Name.Trim();
+        if (account.Type != input.Type)
+        {
+            account.Nature = null;
+        }
         account.Type = input.Type;
         account.ParentId = input.ParentId;
         account.IsActive = input.IsActive;

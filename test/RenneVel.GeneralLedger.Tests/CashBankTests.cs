@@ -32,6 +32,7 @@ public class CashBankTests
         Assert.Equal(10m, Balance(list, cash));
         Assert.Equal(3m, (await client.Get($"/accounts/{fees}")).GetProperty("balance").GetDecimal());
         Assert.Equal(3m, reconciliation.GetProperty("difference").GetDecimal());
+        Assert.Contains("id=\"reconcileForm\"", await client.GetStringAsync("/GeneralLedger/CashBank/Reconcile"));
         Assert.Equal(4, (await client.Get("/journals")).GetArrayLength());
         Assert.Single((await client.Get("/cash-bank?code=CB")).EnumerateArray());
     }

@@ -13,7 +13,9 @@ public class Account
     public bool IsActive { get; set; } = true;
     /// <summary>Debit or Credit as the chart of accounts import set it; null takes the type's.</summary>
     public string Nature { get; set; }
-    public string Side => Nature ?? (Type is AccountType.Asset or AccountType.Expense ? "Debit" : "Credit");
+    public string Side => Nature ?? (IsDebit(Type) ? "Debit" : "Credit");
+    /// <summary>Asset and expense accounts are debit by nature, the rest credit.</summary>
+    public static bool IsDebit(AccountType type) => type is AccountType.Asset or AccountType.Expense;
 }
 
 /// <summary>The account that a role of the ledger (payables, receivables, ...) posts to.</summary>

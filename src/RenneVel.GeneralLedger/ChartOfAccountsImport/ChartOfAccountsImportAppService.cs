@@ -200,7 +200,7 @@ public class ChartOfAccountsImportAppService(GeneralLedgerDbContext db) : IChart
                 continue;
             }
             types[row.Number] = type.Value;
-            var debit = root?.Nature is int nature ? nature == 2 : type is AccountType.Asset or AccountType.Expense;
+            var debit = root?.Nature is int nature ? nature == 2 : Account.IsDebit(type.Value);
             var match = matches.GetValueOrDefault(row.Number);
             var oldParent = existing.FirstOrDefault(a => a.Id == match?.ParentId)?.Code ?? "";
             var newParent = fileCodes.TryGetValue(row.ParentCode, out var p) ? p : null;

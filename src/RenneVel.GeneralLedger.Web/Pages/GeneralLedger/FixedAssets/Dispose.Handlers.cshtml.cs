@@ -6,6 +6,7 @@ using RenneVel.GeneralLedger.Localization;
 using RenneVel.GeneralLedger.Accounts;
 using RenneVel.GeneralLedger.FixedAssets;
 using Microsoft.Extensions.Localization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Authorization;
@@ -51,7 +52,7 @@ namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssets
             {
                 return new ObjectResult(new { error = "not authorized" })
                 {
-                    StatusCode = 405
+                    StatusCode = StatusCodes.Status405MethodNotAllowed
                 };
             }
 
@@ -67,7 +68,7 @@ namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssets
                 {
                     DisposalDate = ViewModel.DisposalDate,
                     Proceeds = ViewModel.Proceeds > 0 ? ViewModel.Proceeds : null,
-                    ProceedsAccountId = ViewModel.Proceeds > 0 ? ViewModel.GetSelectedAccountId() : (Guid?)null,
+                    ProceedsAccountId = ViewModel.Proceeds > 0 ? ViewModel.GetSelectedAccountId() : null,
                     Notes = ViewModel.Notes,
                 };
 

@@ -5,6 +5,7 @@ using Melteria.RenneVel.GeneralLedger;
 using RenneVel.GeneralLedger.Localization;
 using RenneVel.GeneralLedger.FixedAssets;
 using Microsoft.Extensions.Localization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Authorization;
@@ -43,7 +44,7 @@ namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.FixedAssets
             {
                 return new ObjectResult(new { error = "not authorized" })
                 {
-                    StatusCode = 405
+                    StatusCode = StatusCodes.Status405MethodNotAllowed
                 };
             }
 

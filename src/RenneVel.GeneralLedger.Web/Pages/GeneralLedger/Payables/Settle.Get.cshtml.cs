@@ -22,7 +22,5 @@ public partial class SettleModel : GeneralLedgerPageModel
     public override async Task OnGetAsync()
     {
         await CheckPagePermission(GeneralLedgerPermissions.Payables.Default);
-
-        await Task.CompletedTask;
     }
 }

@@ -54,7 +54,7 @@ namespace RenneVel.GeneralLedger.Web.Pages.GeneralLedger.Reports
             }
             catch (Exception ex)
             {
-                Logger.LogError($"Error in getting a Trial Balance ({ex?.InnerException?.Message ?? ex?.Message})");
+                Logger.LogError($"Error in getting a Trial Balance ({ex.InnerException?.Message ?? ex.Message})");
             }
         }
     }
